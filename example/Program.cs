@@ -45,7 +45,7 @@ public static class Program {
         particle = Make("PantsParticle", 0, 0, assets.transform);
         particle.AddComponent<MeshRenderer>();
         particle.AddComponent<Rigidbody>();
-        particle.AddComponent<PantsParticles>().mForce = 0.1f;
+        particle.AddComponent<PantsParticles>().mForce = 1;
         hairs = new[] { Make("Spikes", 0, 0, assets.transform), Make("Bun", 0, 0, assets.transform) };
 
         cars = Make("Cars", 0, 0, assets.transform);

@@ -10,15 +10,12 @@ public class PantsParticles : MonoBehaviour {
 	void Start () {
         DontDestroyOnLoad(gameObject);
 
-        // Components run 0 to 359 rather than forming a unit vector, so the force strength varies
-        // widely with direction.
-        Vector3 dir = new Vector3(Random.Range(0,360),Random.Range(0,360),Random.Range(0,360));
+        Vector3 dir = new Vector3(Random.Range(-1f,1f),Random.Range(-1f,1f),Random.Range(-1f,1f)).normalized;
 
         float myScale = Random.Range(0.1f, 0.4f);
 
         transform.localScale = new Vector3(myScale, myScale, myScale);
 
-        // Scaled by the frame's deltaTime, so launch strength depends on frame rate at spawn.
-        GetComponent<Rigidbody>().AddForce(dir * (mForce * Time.deltaTime),ForceMode.Impulse);
+        GetComponent<Rigidbody>().AddForce(dir * mForce,ForceMode.Impulse);
 	}
 }

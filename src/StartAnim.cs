@@ -61,8 +61,7 @@ public class StartAnim : MonoBehaviour {
             child.GetComponent<TextMesh>().color = pantsColor;
         }
 
-        // Inclusive bound makes particleNum + 1 particles.
-        for (int i = 0; i <= particleNum; i++) {
+        for (int i = 0; i < particleNum; i++) {
             GameObject myParticle = (GameObject) Instantiate(pantsParticle, transform.position, Quaternion.identity) as GameObject;
             myParticle.GetComponent<MeshRenderer>().material.color = pantsColor;
         }

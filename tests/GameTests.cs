@@ -43,13 +43,14 @@ public class GameTests {
         Assert.True(anim.title.gameObject.activeSelf);
         Assert.Equal(pants, anim.title.color);
         Assert.Equal(pants, anim.title.transform.Cast<Transform>().Single().GetComponent<TextMesh>().color);
-        Assert.Equal(anim.particleNum + 1, Object.FindObjectsOfType<PantsParticles>().Length);
+        Assert.Equal(anim.particleNum, Object.FindObjectsOfType<PantsParticles>().Length);
+        Assert.All(Object.FindObjectsOfType<PantsParticles>(), p => Assert.Equal(p.mForce, p.GetComponent<Rigidbody>().velocity.magnitude, 3));
         Program.Hold(0, 0, 0.5f);
         ColorCharacter intro = anim.myColor;
         Assert.All(anim.legs, leg => Assert.Equal(intro.mySkinColor, leg.material.color));
         Program.Hold(0, 0, 1.5f);
         Assert.Equal("main", Scene);
-        Assert.Equal(11, Object.FindObjectsOfType<PantsParticles>().Length);
+        Assert.Equal(10, Object.FindObjectsOfType<PantsParticles>().Length);
         Assert.Equal(intro.mySkinColor, Player.GetComponent<ColorCharacter>().mySkinColor);
         Assert.Same(intro.myHair, Player.GetComponent<ColorCharacter>().myHair);
     }
