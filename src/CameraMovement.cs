@@ -42,9 +42,7 @@ public class CameraMovement : MonoBehaviour {
         if (SceneManager.GetActiveScene() == main) {
             if(spotter != null) {
                 // Halfway point: target at z 0 and spotter at z 10 gives a focus at z 5.
-                Vector3 targetToSpotter = target.position + (spotter.position - target.position) * 0.5f;
-
-                targetObj.position = targetToSpotter;
+                targetObj.position = target.position + (spotter.position - target.position) * 0.5f;
             }
             else
                 targetObj.position = new Vector3(target.position.x, target.position.y, target.position.z - 5);
