@@ -59,7 +59,7 @@ public class ColorCharacter : MonoBehaviour {
 
         // Hair is a prefab reference, so each character gets its own instance parented to the head
         // to move with it.
-        GameObject hair = (GameObject) Instantiate(myHair, myHead.position, myHead.rotation) as GameObject;
+        GameObject hair = (GameObject) Instantiate(myHair, myHead.position, myHead.rotation);
         hair.transform.parent = myHead;
 	}
 	

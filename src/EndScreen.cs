@@ -34,7 +34,7 @@ public class EndScreen : MonoBehaviour {
         // save new pants color
         GameObject player = GameObject.FindGameObjectWithTag("Player");
 
-        GameObject rememberer = (GameObject) Instantiate(myRememberer, transform.position, Quaternion.identity) as GameObject;
+        GameObject rememberer = (GameObject) Instantiate(myRememberer, transform.position, Quaternion.identity);
         rememberer.GetComponent<RememberDetails>().skinColor = player.GetComponent<ColorCharacter>().mySkinColor;
         rememberer.GetComponent<RememberDetails>().hairStyle = player.GetComponent<ColorCharacter>().myHair;
 

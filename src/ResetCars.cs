@@ -21,11 +21,11 @@ public class ResetCars : MonoBehaviour {
 	}
 
     void MakeNewCars() {
-        GameObject carGrp = (GameObject) Instantiate(carGroup, startPos.position, transform.rotation) as GameObject;
+        GameObject carGrp = (GameObject) Instantiate(carGroup, startPos.position, transform.rotation);
         myCarObj = carGrp.transform;
 
         // Only direct children with NPCNavigation get this track's waypoints.
-        foreach(Transform child in myCarObj.transform) {
+        foreach(Transform child in myCarObj) {
             if(child.GetComponent<NPCNavigation>()) {
                 child.GetComponent<NPCNavigation>().myWaypoints = waypoints;
             }

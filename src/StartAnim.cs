@@ -49,20 +49,20 @@ public class StartAnim : MonoBehaviour {
     public void MakeParticles() {
         // The first leg's colour before ColorLegs runs is taken as the pants colour for title and
         // particles.
-        pantsColor = legs[0].GetComponent<MeshRenderer>().material.color;
+        pantsColor = legs[0].material.color;
 
         audSor.clip = bigRip;
         audSor.Play();
 
         title.gameObject.SetActive(true);
-        title.GetComponent<TextMesh>().color = pantsColor;
+        title.color = pantsColor;
 
         foreach(Transform child in title.transform) {
             child.GetComponent<TextMesh>().color = pantsColor;
         }
 
         for (int i = 0; i < particleNum; i++) {
-            GameObject myParticle = (GameObject) Instantiate(pantsParticle, transform.position, Quaternion.identity) as GameObject;
+            GameObject myParticle = (GameObject) Instantiate(pantsParticle, transform.position, Quaternion.identity);
             myParticle.GetComponent<MeshRenderer>().material.color = pantsColor;
         }
     }
@@ -71,7 +71,7 @@ public class StartAnim : MonoBehaviour {
         GameObject player = GameObject.FindGameObjectWithTag("Player");
 
         // Stores only skin and hair; the pants colour is left at its default.
-        GameObject rememberer = (GameObject) Instantiate(myRememberer, transform.position, Quaternion.identity) as GameObject;
+        GameObject rememberer = (GameObject) Instantiate(myRememberer, transform.position, Quaternion.identity);
         rememberer.GetComponent<RememberDetails>().skinColor = player.GetComponent<ColorCharacter>().mySkinColor;
         rememberer.GetComponent<RememberDetails>().hairStyle = player.GetComponent<ColorCharacter>().myHair;
 
